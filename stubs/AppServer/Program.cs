@@ -1,0 +1,65 @@
+// Stand-in for the application server: serves IKSlPrumaWCF over net.tcp on 127.0.0.1 so that
+// KSlPruma's calls can run. It has no database; each answer is computed from the call and the session.
+using System;
+using System.Collections.ObjectModel;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using System.Threading;
+using KSlPrumaBD.ServiceReference;
+
+namespace AppServer
+{
+    public static class Program
+    {
+        public static string User;
+        public static string Password;
+
+        public static void Main(string[] args)
+        {
+            User = args[1];
+            Password = args[2];
+            string address = "net.tcp://127.0.0.1:" + args[0] + "/IKSlPrumaWCF";
+            var host = new ServiceHost(typeof(KSlPrumaWCF));
+            host.AddServiceEndpoint(typeof(IKSlPrumaWCF), new NetTcpBinding(SecurityMode.None), address);
+            host.Description.Behaviors.Add(new FaultBehavior());
+            host.Open();
+            Console.WriteLine("Listening on " + address);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
+    /// <summary>
+    /// Mono's WCF sends no reply for a FaultException thrown by an operation; this handler builds
+    /// the fault message itself, tied to the request, so that it reaches the caller.
+    /// </summary>
+    public class FaultBehavior : IServiceBehavior, IErrorHandler
+    {
+        public bool HandleError(Exception error)
+        {
+            return true;
+        }
+
+        public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+        {
+            var reason = new FaultReason(error.Message);
+            fault = Message.CreateMessage(version, MessageFault.CreateFault(FaultCode.CreateSenderFaultCode(null), reason), null);
+            fault.Headers.RelatesTo = OperationContext.Current.IncomingMessageHeaders.MessageId;
+        }
+
+        public void ApplyDispatchBehavior(ServiceDescription description, ServiceHostBase host)
+        {
+            foreach (ChannelDispatcher dispatcher in host.ChannelDispatchers)
+                dispatcher.ErrorHandlers.Add(this);
+        }
+
+        public void AddBindingParameters(ServiceDescription description, ServiceHostBase host, Collection<ServiceEndpoint> endpoints, BindingParameterCollection parameters)
+        {
+        }
+
+        public void Validate(ServiceDescription description, ServiceHostBase host)
+        {
+        }
+    }
+}
