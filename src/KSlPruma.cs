@@ -51,8 +51,9 @@ namespace KSlPrumaBD
         #region Members from appserver
 
         /// <summary>
-        /// Delta and OwnerData are passed through unchanged. The retry resends the same Delta, so
-        /// updates the server already applied before the failure may be sent again.
+        /// Delta and OwnerData are passed through unchanged. A communication failure rebuilds the
+        /// channel but does not resend Delta, since the server may already have applied it; the
+        /// caller gets a COMException instead.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -71,12 +72,10 @@ namespace KSlPrumaBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                // The retry runs inside the catch block, so a second failure, including a failed
+                // The reconnect runs inside the catch block, so its failure, including a failed
                 // re-login, leaves this method without being wrapped by the clauses below.
                 InicializaServer();
-                po_json = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (po_json == null) return System.DBNull.Value;
-                return po_json;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (TimeoutException e)
             {
@@ -289,8 +288,9 @@ namespace KSlPrumaBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
+                // The command is not sent again: the server may already have executed it.
                 InicializaServer();
-                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (TimeoutException e)
             {

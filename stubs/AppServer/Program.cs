@@ -32,7 +32,8 @@ namespace AppServer
 
     /// <summary>
     /// Mono's WCF sends no reply for a FaultException thrown by an operation; this handler builds
-    /// the fault message itself, tied to the request, so that it reaches the caller.
+    /// the fault message itself, tied to the request, so that it reaches the caller. Each endpoint
+    /// also takes messages sent to another address, such as a forwarder's in front of this server.
     /// </summary>
     public class FaultBehavior : IServiceBehavior, IErrorHandler
     {
@@ -51,7 +52,11 @@ namespace AppServer
         public void ApplyDispatchBehavior(ServiceDescription description, ServiceHostBase host)
         {
             foreach (ChannelDispatcher dispatcher in host.ChannelDispatchers)
+            {
                 dispatcher.ErrorHandlers.Add(this);
+                foreach (var endpoint in dispatcher.Endpoints)
+                    endpoint.AddressFilter = new MatchAllMessageFilter();
+            }
         }
 
         public void AddBindingParameters(ServiceDescription description, ServiceHostBase host, Collection<ServiceEndpoint> endpoints, BindingParameterCollection parameters)

@@ -16,16 +16,16 @@ namespace KSlPrumaBD.Tests
             this.server = server;
         }
 
-        KSlPruma Connect()
+        KSlPruma Connect(string port = null)
         {
             var pruma = new KSlPruma();
-            pruma.Set_Appserver("127.0.0.1", server.Port);
+            pruma.Set_Appserver("127.0.0.1", port ?? server.Port);
             return pruma;
         }
 
-        KSlPruma LoggedIn()
+        KSlPruma LoggedIn(string port = null)
         {
-            var pruma = Connect();
+            var pruma = Connect(port);
             object dataOut;
             string error;
             Assert.Equal(0, pruma.ProgramLogin(new object[] { AppServerFixture.User, AppServerFixture.Password }, out dataOut, out error));
@@ -138,6 +138,22 @@ namespace KSlPrumaBD.Tests
                 parameters = "p";
                 provider.AS_Execute("clientes", "DELETE", ref parameters, ref owner);
                 Assert.Equal("DELETE", owner);
+            }
+        }
+
+        [Fact]
+        public void AS_ApplyUpdates_IsNotSentAgainWhenItsReplyIsLost()
+        {
+            object owner = null;
+            object parameters = DBNull.Value;
+            int errors, records;
+            using (var proxy = new DroppingProxy(server.Port))
+            using (var pruma = LoggedIn(proxy.Port))
+            {
+                Midas.IAppServer provider = pruma;
+                proxy.DropNextReply = true;
+                Assert.Throws<COMException>(() => provider.AS_ApplyUpdates("pedidos", "uno", -1, out errors, ref owner));
+                Assert.Equal("uno", provider.AS_GetRecords("pedidos", -1, out records, 0, null, ref parameters, ref owner));
             }
         }
 
