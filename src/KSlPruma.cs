@@ -43,8 +43,9 @@ namespace KSlPrumaBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // A new channel replaces the old one without closing it. Only the channel held at
-            // Dispose time is closed or aborted.
+            // The channel being replaced, faulted after a communication failure, is aborted.
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlPrumaWCF>(valueA, valueB).Channel;
         }
 
