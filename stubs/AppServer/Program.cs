@@ -1,7 +1,9 @@
 // Stand-in for the application server: serves IKSlPrumaWCF over net.tcp on 127.0.0.1 so that
 // KSlPruma's calls can run. It has no database; each answer is computed from the call and the session.
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -31,6 +33,19 @@ namespace AppServer
     }
 
     /// <summary>
+    /// A list that keeps nothing. Mono's TCP listener compares each new connection with the sessions
+    /// it keeps, and a session that is closing at that moment makes the comparison throw: the new
+    /// connection is then never read, and its client waits until it times out. With this list in
+    /// their place, no session is kept to compare with.
+    /// </summary>
+    public class Unkept<T> : SynchronizedCollection<T>
+    {
+        protected override void InsertItem(int index, T item)
+        {
+        }
+    }
+
+    /// <summary>
     /// Mono's WCF sends no reply for a FaultException thrown by an operation; this handler builds
     /// the fault message itself, tied to the request, so that it reaches the caller. Each endpoint
     /// also takes messages sent to another address, such as a forwarder's in front of this server.
@@ -56,6 +71,9 @@ namespace AppServer
                 dispatcher.ErrorHandlers.Add(this);
                 foreach (var endpoint in dispatcher.Endpoints)
                     endpoint.AddressFilter = new MatchAllMessageFilter();
+                var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                object tcp = dispatcher.Listener.GetType().GetField("inner_listener", flags).GetValue(dispatcher.Listener);
+                tcp.GetType().GetField("accepted_channels", flags).SetValue(tcp, new Unkept<IDuplexSessionChannel>());
             }
         }
 
