@@ -329,11 +329,11 @@ namespace KSlPrumaBD
                 // p_data_in must be an object[]. A failed cast is caught by the general clause
                 // below and surfaces as a COMException.
                 object[] peticion = (object[])p_data_in;
-                object[] peticion2;
+                object[] respuesta;
                 // The return value is the service's login status. InicializaServer treats any
                 // nonzero value as failure and uses p_txtError as the message.
-                int exito = com.ProgramLogin(peticion, out peticion2, out p_txtError);
-                p_data_out = peticion2;
+                int exito = com.ProgramLogin(peticion, out respuesta, out p_txtError);
+                p_data_out = respuesta;
                 return exito;
             }
 
@@ -376,12 +376,12 @@ namespace KSlPrumaBD
             }
             else
                 pvdata_in = (object[])pDataIN;
-            object[] peticion2;
+            object[] respuesta;
             int exito;
             try
             {
-                exito = com.Generic(pvdata_in, out peticion2);
-                pDataOUT = peticion2;
+                exito = com.Generic(pvdata_in, out respuesta);
+                pDataOUT = respuesta;
                 return exito;
             }
             catch (System.ServiceModel.FaultException e)
@@ -391,8 +391,8 @@ namespace KSlPrumaBD
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                exito = com.Generic(pvdata_in, out peticion2);
-                pDataOUT = peticion2;
+                exito = com.Generic(pvdata_in, out respuesta);
+                pDataOUT = respuesta;
                 return exito;
 
             }
@@ -470,9 +470,9 @@ namespace KSlPrumaBD
             try
             {
                 object[] peticion = (object[])pArrPrograma;
-                object[] peticion2;
-                com.BuscarPathProgramaArreglo(peticion, pStParams, pStTipUsua, pStCodUsua, out peticion2);
-                pDataOUT = peticion2;
+                object[] respuesta;
+                com.BuscarPathProgramaArreglo(peticion, pStParams, pStTipUsua, pStCodUsua, out respuesta);
+                pDataOUT = respuesta;
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -484,9 +484,9 @@ namespace KSlPrumaBD
                 // The cast is repeated because the variables declared in the try block are out of
                 // scope inside this catch.
                 object[] peticion = (object[])pArrPrograma;
-                object[] peticion2;
-                com.BuscarPathProgramaArreglo(peticion, pStParams, pStTipUsua, pStCodUsua, out peticion2);
-                pDataOUT = peticion2;
+                object[] respuesta;
+                com.BuscarPathProgramaArreglo(peticion, pStParams, pStTipUsua, pStCodUsua, out respuesta);
+                pDataOUT = respuesta;
             }
             catch (TimeoutException e)
             {
