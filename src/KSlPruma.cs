@@ -58,14 +58,14 @@ namespace KSlPrumaBD
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object po_json;
+            object po_result;
             try
             {
-                po_json = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                po_result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result is mapped to DBNull so the COM caller receives a Null variant
                 // rather than an empty reference.
-                if (po_json == null) return System.DBNull.Value;
-                return po_json;
+                if (po_result == null) return System.DBNull.Value;
+                return po_result;
             }
             catch (System.ServiceModel.FaultException e)
             {
