@@ -509,8 +509,7 @@ namespace KSlPrumaBD
                 // Here the cast runs inside the try, so a wrong input type becomes a COMException
                 // through the general clause.
                 pvdata_in = (object[])pDataIN;
-                int exito = com.GenerarRMT(pvdata_in);
-                return exito;
+                return com.GenerarRMT(pvdata_in);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -520,8 +519,7 @@ namespace KSlPrumaBD
             {
                 InicializaServer();
                 pvdata_in = (object[])pDataIN;
-                int exito = com.GenerarRMT(pvdata_in);
-                return exito;
+                return com.GenerarRMT(pvdata_in);
 
             }
             catch (TimeoutException e)
