@@ -110,7 +110,7 @@ namespace KSlPrumaBD
 
             // The service expects object[]. Any scalar value, including the empty string set
             // above, is sent as a one-element array.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 pvdata_in = (object[])Params;
             }
