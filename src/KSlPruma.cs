@@ -43,7 +43,8 @@ namespace KSlPrumaBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // The channel being replaced, faulted after a communication failure, is aborted.
+            // The channel being replaced is aborted, not closed: after a communication failure it is
+            // faulted, and Close would throw.
             if (com != null)
                 ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlPrumaWCF>(valueA, valueB).Channel;
